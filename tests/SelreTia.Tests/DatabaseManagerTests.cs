@@ -62,11 +62,7 @@ CREATE TABLE cash_transactions (id INTEGER PRIMARY KEY AUTOINCREMENT, type TEXT,
             using var connection = DatabaseManager.GetConnection();
             connection.Open();
 
-            var command = connection.CreateCommand();
-            command.CommandText = "SELECT name FROM pragma_table_info($table)";
-            command.Parameters.AddWithValue("$table", table);
-
-            using var reader = command.ExecuteReader();
+            using var reader = Command(connection, "SELECT name FROM pragma_table_info($p0)", new object[] { table }).ExecuteReader();
             while (reader.Read())
                 columns.Add(reader.GetString(0));
 
