@@ -13,7 +13,6 @@ public partial class MainWindow : Window
         InitializeComponent();
 
         UsernameBox.Text = "admin";
-        PasswordBox.Password = "1234";
     }
 
     private void LoginButton_Click(object sender, RoutedEventArgs e)
