@@ -75,9 +75,13 @@ VALUES($u,$p,$r,1)
 
                 LoadUsers();
             }
-            catch
+            catch (SqliteException ex) when (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT)
             {
                 MessageBox.Show("Bu kullanıcı adı zaten var.");
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
