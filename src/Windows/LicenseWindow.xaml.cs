@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using SelreTia.Services;
-using SelreTia;
 
 namespace SelreTia.Windows;
 

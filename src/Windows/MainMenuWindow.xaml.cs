@@ -1,5 +1,4 @@
 using System.Windows;
-using SelreTia.Windows;
 
 namespace SelreTia.Windows;
 

@@ -84,7 +84,7 @@ namespace SelreTia.Windows
             // If no ComboBoxItem is selected, the unit falls back to the first list entry. This
             // matches the default used when reading a null unit.
             string unit = "Adet";
-            if (UnitBox.SelectedItem is System.Windows.Controls.ComboBoxItem selectedItem)
+            if (UnitBox.SelectedItem is ComboBoxItem selectedItem)
                 unit = selectedItem.Content?.ToString() ?? "Adet";
 
             using var connection = DatabaseManager.GetConnection();
@@ -162,7 +162,7 @@ namespace SelreTia.Windows
         {
             for (int i = 0; i < UnitBox.Items.Count; i++)
             {
-                if (UnitBox.Items[i] is System.Windows.Controls.ComboBoxItem item &&
+                if (UnitBox.Items[i] is ComboBoxItem item &&
                     item.Content?.ToString() == unit)
                 {
                     UnitBox.SelectedIndex = i;
@@ -175,7 +175,7 @@ namespace SelreTia.Windows
 
         private void DeleteProduct_Click(object sender, RoutedEventArgs e)
         {
-            if (sender is not System.Windows.Controls.Button button)
+            if (sender is not Button button)
                 return;
 
             // Each Delete button sits inside a grid row, so its DataContext is that row's
