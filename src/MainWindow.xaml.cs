@@ -41,7 +41,6 @@ public partial class MainWindow : Window
         {
             var menu = new MainMenuWindow(username);
             Application.Current.MainWindow = menu;
-            Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
 
             menu.Show();
             Hide();
